@@ -80,15 +80,15 @@ public class TomatoPlayerMovement : NetworkBehaviour
 
     void UpdateMomentumOnJump()
     {
-        float deltaTime = Time.time - lastLandTime;
-        if (deltaTime <= perfectWindow)
+        float timeSinceLanding = Time.time - lastLandTime;
+        if (timeSinceLanding <= perfectWindow)
         {
             // Perfect timing multiplies momentum up, capped at momentumMax; with 1.1, momentum
             // goes 1.0, 1.1, 1.21 and so on.
             momentumMultiplier = Mathf.Min(momentumMultiplier * momentumIncreaseFactor, momentumMax);
             Debug.Log($"Perfect timing! Momentum increased to {momentumMultiplier:F3}");
         }
-        else if (deltaTime <= okWindow)
+        else if (timeSinceLanding <= okWindow)
         {
             // Timing inside the OK window still decays momentum, with momentumMin as the floor.
             momentumMultiplier = Mathf.Max(momentumMultiplier * momentumDecayFactor, momentumMin);
